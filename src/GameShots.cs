@@ -1,0 +1,5 @@
+public enum GameShots
+{
+	NO_SHOTS,
+	SHOTS
+}

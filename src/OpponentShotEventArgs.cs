@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+
+public class OpponentShotEventArgs : EventArgs
+{
+	// The point the shot leaves from.
+	public Transform ParticleParent { get; set; }
+}

@@ -1,0 +1,5 @@
+public enum PlayersCategory
+{
+	SPORT_CAR,
+	SUPER_CAR
+}
