@@ -267,6 +267,11 @@ public class ParticlesManager : MonoBehaviour
 		addEventListeners();
 	}
 
+	private void OnDestroy()
+	{
+		removeEventListeners();
+	}
+
 	private void addEventListeners()
 	{
 		EventManager.TakeTurbo += takeTurboHandler;
@@ -290,6 +295,9 @@ public class ParticlesManager : MonoBehaviour
 		EventManager.TakeTurbo -= takeTurboHandler;
 		EventManager.EnableTurbo -= enableTurboHandler;
 		EventManager.DisableTurbo -= disableTurboHandler;
+
+		EventManager.EnableSlipSteam -= enableSlipSteamHandler;
+		EventManager.DisableSlipSteam -= disableSlipSteamHandler;
 
 		EventManager.PlayerHit -= playerHitHandler;
 		EventManager.OpponentHit -= opponentHitHandler;
