@@ -2,7 +2,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -62,12 +61,9 @@ namespace UnityEngine
 		/// </summary>
 		public static void Clear()
 		{
-			foreach (GameObject go in objects.ToArray())
+			foreach (GameObject go in objects.Where(o => o.transform.parent == null).ToArray())
 			{
-				if (objects.Contains(go))
-				{
-					Object.Destroy(go);
-				}
+				Object.Destroy(go);
 			}
 		}
 	}
