@@ -29,7 +29,7 @@ public class ParticlesManagerTests : IDisposable
 		return new PlayerHitEventArgs { FrontHit = front, ContactPoint = new Vector3(1, 0, 6), MyTransform = scene.playerCar.transform };
 	}
 
-	private static Transform rootOf(string name)
+	private static Transform parentOf(string name)
 	{
 		return Engine.Objects.Single(o => o.name == name).transform.parent;
 	}
@@ -96,7 +96,7 @@ public class ParticlesManagerTests : IDisposable
 		Assert.Single(scene.EffectsOn());
 		scene.Step(0.5f);
 		Assert.Empty(scene.EffectsOn());
-		Assert.Null(rootOf("hitPlayer_1"));
+		Assert.Null(parentOf("hitPlayer_1"));
 
 		EventManager.RaisePlayerHit(hit(scene, true));
 		scene.playerCar.SetActive(false);
@@ -154,7 +154,7 @@ public class ParticlesManagerTests : IDisposable
 		EventManager.RaisePlayerHit(hit(scene, true));
 		EventManager.RaiseEndRace();
 		Assert.Empty(scene.EffectsOn());
-		Assert.Null(rootOf("hitPlayer_1"));
+		Assert.Null(parentOf("hitPlayer_1"));
 	}
 
 	[Fact]
